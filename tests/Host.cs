@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 using CloverPitPolishMod;
+using I2.Loc;
 using UnityEngine;
 using Xunit;
 
@@ -15,14 +16,35 @@ public abstract class Host : IDisposable
     protected readonly StringWriter Log = new StringWriter();
     private readonly TextWriter console = Console.Out;
     private GameObject loader;
+    // How often the game has been localized.
+    protected int Localized;
 
     protected Host()
     {
         foreach (UnityEngine.Object obj in Resources.FindObjectsOfTypeAll(typeof(UnityEngine.Object))) UnityEngine.Object.DestroyImmediate(obj);
+        LocalizationManager.Sources.Clear();
+        LocalizationManager.CurrentLanguage = "English";
+        LocalizationManager.OnLocalizeEvent += CountLocalize;
         Console.SetOut(Log);
     }
 
-    public virtual void Dispose() { Console.SetOut(console); }
+    public void Dispose()
+    {
+        LocalizationManager.OnLocalizeEvent -= CountLocalize;
+        Console.SetOut(console);
+    }
+
+    private void CountLocalize() { Localized++; }
+
+    // An I2 source in English with these terms, whose dictionary the game has not built yet.
+    protected static LanguageSourceData AddSource(params string[] terms)
+    {
+        LanguageSourceData source = new LanguageSourceData();
+        source.mLanguages.Add("English");
+        foreach (string term in terms) source.mTerms.Add(new TermData { Term = term, Languages = new[] { "english " + term } });
+        LocalizationManager.Sources.Add(source);
+        return source;
+    }
 
     protected static string Entry(string key, string text) { return key + "\t" + Convert.ToBase64String(Encoding.UTF8.GetBytes(text)); }
 
