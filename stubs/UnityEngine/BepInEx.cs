@@ -29,14 +29,14 @@ namespace BepInEx.Logging
 {
     public class ManualLogSource
     {
-        public string SourceName { get; }
+        private readonly string sourceName;
 
-        public ManualLogSource(string sourceName) { SourceName = sourceName; }
+        public ManualLogSource(string sourceName) { this.sourceName = sourceName; }
 
         public void LogInfo(object data) { Log("Info", data); }
         public void LogWarning(object data) { Log("Warning", data); }
         public void LogError(object data) { Log("Error", data); }
 
-        private void Log(string level, object data) { Console.WriteLine("[" + level + ": " + SourceName + "] " + data); }
+        private void Log(string level, object data) { Console.WriteLine("[" + level + ": " + sourceName + "] " + data); }
     }
 }
