@@ -304,8 +304,7 @@ namespace CloverPitPolishMod
                 object dynamicAsset = CreateDynamicAssetFromOriginal((Font)originalFile);
                 if (dynamicAsset == null) return;
                 TryAddCharacters(dynamicAsset);
-                object table = GetMember(font, "fallbackFontAssetTable");
-                IList list = table as IList;
+                IList list = GetMember(font, "fallbackFontAssetTable") as IList;
                 // The fallback is only registered when the table is a list.
                 if (list != null)
                 {
@@ -345,7 +344,7 @@ namespace CloverPitPolishMod
                 ParameterInfo[] pars = method.GetParameters();
                 if (pars.Length == 1 && pars[0].ParameterType == typeof(string)) { method.Invoke(font, new object[] { "ĄĆĘŁŃÓŚŹŻąćęłńóśźż" }); break; }
                 // The out parameter needs a slot in the argument array, so null is passed for it.
-                if (pars.Length == 2 && pars[0].ParameterType == typeof(string) && pars[1].IsOut) { object[] values = new object[] { "ĄĆĘŁŃÓŚŹŻąćęłńóśźż", null }; method.Invoke(font, values); break; }
+                if (pars.Length == 2 && pars[0].ParameterType == typeof(string) && pars[1].IsOut) { method.Invoke(font, new object[] { "ĄĆĘŁŃÓŚŹŻąćęłńóśźż", null }); break; }
             }
         }
     }
